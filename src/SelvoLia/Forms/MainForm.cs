@@ -291,7 +291,7 @@ namespace SelvoLia.Forms
 
             // Success closes the form. Otherwise the studio label is restored, because
             // SendTicketAsync replaced it with the sending text.
-            ResultPresenter.Show(this, result);
+            ResultPresenter.ShowAssistance(this, result);
             if (result.GetIsEnabled())
             {
                 Close();

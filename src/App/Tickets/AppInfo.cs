@@ -1,0 +1,18 @@
+using System.Configuration;
+using System.Reflection;
+using StringResources;
+
+namespace App.Tickets
+{
+    /// <summary>
+    /// The program's version, and the ticket service's address, API key and HMAC key, read from
+    /// the appSettings of the configuration file shipped beside the program.
+    /// </summary>
+    static class AppInfo
+    {
+        public static string GetVersionString() { return Assembly.GetExecutingAssembly().GetName().Version.ToString(); }
+        public static string GetFirstSecret() { return ConfigurationManager.AppSettings[StringTable.GetString055()]; }
+        public static string GetSecondSecret() { return ConfigurationManager.AppSettings[StringTable.GetString056()]; }
+        public static string GetThirdSecret() { return ConfigurationManager.AppSettings[StringTable.GetString057()]; }
+    }
+}
