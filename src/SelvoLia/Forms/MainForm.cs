@@ -129,11 +129,20 @@ namespace SelvoLia.Forms
         private void OnMenuWebsite(object sender, EventArgs e)
         {
             // UseShellExecute lets the target open through its registered shell handler instead of
-            // being started as an executable.
-            Process.Start(new ProcessStartInfo(StringTable.GetString106())
+            // being started as an executable. As with the web link in the result dialog, a failure
+            // to open it shows a warning instead of escaping the menu handler.
+            try
             {
-                UseShellExecute = true
-            });
+                Process.Start(new ProcessStartInfo(StringTable.GetString106())
+                {
+                    UseShellExecute = true
+                });
+            }
+            catch (Exception)
+            {
+                MessageBox.Show(this, StringTable.GetString084(), StringTable.GetString001(),
+                    MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         private void OnMenuAbout(object sender, EventArgs e)
