@@ -37,19 +37,19 @@ namespace TicketClient.Tests
         {
             using (var server = new StubServer())
             {
-                ImageOptions result = await TicketSender.SendTicketAsync(Studio, " La stampante non risponde ", Image(1, 2, 3));
+                TicketResult result = await TicketSender.SendTicketAsync(Studio, " La stampante non risponde ", Image(1, 2, 3));
 
-                Assert.True(result.GetIsEnabled());
+                Assert.True(result.GetIsSuccess());
                 string folder = Assert.Single(Directory.GetDirectories(server.Store));
                 TicketRequest stored = Read(File.OpenRead(Path.Combine(folder, "ticket.json")));
-                Assert.Equal("T000001", result.GetDescription());
+                Assert.Equal("T000001", result.GetTicketId());
                 Assert.Equal("Studio Rossi", stored.Studio);
                 Assert.Equal("La stampante non risponde", stored.Testo);
                 Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(folder, "shot.png")));
 
                 // Once confirmed, the same content again is a new ticket.
                 result = await TicketSender.SendTicketAsync(Studio, " La stampante non risponde ", Image(1, 2, 3));
-                Assert.Equal("T000002", result.GetDescription());
+                Assert.Equal("T000002", result.GetTicketId());
             }
         }
 
@@ -58,20 +58,20 @@ namespace TicketClient.Tests
         {
             using (new StubServer("another-key"))
             {
-                ImageOptions result = await TicketSender.SendTicketAsync(Studio, "refused", null);
+                TicketResult result = await TicketSender.SendTicketAsync(Studio, "refused", null);
 
-                Assert.False(result.GetIsEnabled());
-                Assert.Equal(401, result.GetMaxSize());
+                Assert.False(result.GetIsSuccess());
+                Assert.Equal(401, result.GetStatusCode());
             }
         }
 
         [Fact]
         public async Task UnreachableServerReportsAFailure()
         {
-            ImageOptions result = await TicketSender.SendTicketAsync(Studio, "nobody listens", null);
+            TicketResult result = await TicketSender.SendTicketAsync(Studio, "nobody listens", null);
 
-            Assert.False(result.GetIsEnabled());
-            Assert.Null(result.GetMaxSize());
+            Assert.False(result.GetIsSuccess());
+            Assert.Null(result.GetStatusCode());
         }
 
         [Fact]
@@ -83,18 +83,18 @@ namespace TicketClient.Tests
             listener.Start();
             try
             {
-                Task<ImageOptions> sending = TicketSender.SendTicketAsync(Studio, "retry", Image(7));
+                Task<TicketResult> sending = TicketSender.SendTicketAsync(Studio, "retry", Image(7));
                 HttpListenerContext context = await listener.GetContextAsync();
                 failedRequestId = Read(context.Request.InputStream).RequestId;
                 context.Response.StatusCode = 503;
                 context.Response.Close();
-                Assert.Equal(503, (await sending).GetMaxSize());
+                Assert.Equal(503, (await sending).GetStatusCode());
             }
             finally { listener.Close(); }
 
             using (var server = new StubServer())
             {
-                Assert.True((await TicketSender.SendTicketAsync(Studio, "retry", Image(7))).GetIsEnabled());
+                Assert.True((await TicketSender.SendTicketAsync(Studio, "retry", Image(7))).GetIsSuccess());
                 string folder = Assert.Single(Directory.GetDirectories(server.Store));
                 Assert.Equal(failedRequestId, Path.GetFileName(folder));
             }

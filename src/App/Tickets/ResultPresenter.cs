@@ -42,15 +42,15 @@ namespace App.Tickets
         /// Reachable only through ShowAssistance, which disposes the form and with it the two fonts
         /// it owns.
         /// </summary>
-        private ResultPresenter(ImageOptions contenuto)
+        private ResultPresenter(TicketResult contenuto)
         {
             if (contenuto == null) throw new ArgumentNullException("contenuto");
 
             AutoScaleMode   = AutoScaleMode.Font;
             // The unavailable layout has more lines, so it starts larger and has a larger minimum
             // size.
-            ClientSize      = contenuto.GetIsEnabled() ? new Size(680, 250) : new Size(720, 340);
-            MinimumSize     = contenuto.GetIsEnabled() ? new Size(560, 230) : new Size(600, 300);
+            ClientSize      = contenuto.GetIsSuccess() ? new Size(680, 250) : new Size(720, 340);
+            MinimumSize     = contenuto.GetIsSuccess() ? new Size(560, 230) : new Size(600, 300);
             StartPosition   = FormStartPosition.CenterParent;
             FormBorderStyle = FormBorderStyle.Sizable;
             MaximizeBox     = false;
@@ -65,7 +65,7 @@ namespace App.Tickets
             _fonteBold = new Font(_fonteBody, FontStyle.Bold);
             _righe     = new System.Collections.Generic.List<RowEntry>();
 
-            Text = contenuto.GetIsEnabled() ? StringTable.GetString080() : StringTable.GetString079();
+            Text = contenuto.GetIsSuccess() ? StringTable.GetString080() : StringTable.GetString079();
 
             // Starts with no rows, and each Aggiungi adds one. Because it grows with its rows and
             // is docked at the top, the body panel scrolls when the text is taller than the
@@ -118,7 +118,7 @@ namespace App.Tickets
             pnlFooter.Resize += delegate { btnOk.Left = pnlFooter.ClientSize.Width - btnOk.Width; };
             pnlFooter.Controls.Add(btnOk);
 
-            if (contenuto.GetIsEnabled())
+            if (contenuto.GetIsSuccess())
             {
                 pnlFooter.Controls.Add(CreaLinkWeb());
             }
@@ -163,7 +163,7 @@ namespace App.Tickets
         #region ---------------------------------------------------------- FUNZIONI PUBBLICHE
 
         /// <summary>Mostra la finestra informativa come dialogo modale.</summary>
-        public static void ShowAssistance(IWin32Window owner, ImageOptions contenuto)
+        public static void ShowAssistance(IWin32Window owner, TicketResult contenuto)
         {
             using (ResultPresenter form = new ResultPresenter(contenuto))
             {
@@ -221,9 +221,9 @@ namespace App.Tickets
 
         #region ---------------------------------------------------------- UTILITY PRIVATE
 
-        private void Imposta(ImageOptions contenuto)
+        private void Imposta(TicketResult contenuto)
         {
-            if (contenuto.GetIsEnabled())
+            if (contenuto.GetIsSuccess())
             {
                 ImpostaDisponibile(contenuto);
             }
@@ -233,13 +233,13 @@ namespace App.Tickets
             }
         }
 
-        private void ImpostaDisponibile(ImageOptions contenuto)
+        private void ImpostaDisponibile(TicketResult contenuto)
         {
             string nome   = StringTable.GetString022();
 
-            if (!string.IsNullOrWhiteSpace(contenuto.GetDescription()))
+            if (!string.IsNullOrWhiteSpace(contenuto.GetTicketId()))
             {
-                nome += StringTable.GetString023() + contenuto.GetDescription().Trim();
+                nome += StringTable.GetString023() + contenuto.GetTicketId().Trim();
             }
 
             nome += StringTable.GetString026();
@@ -251,13 +251,13 @@ namespace App.Tickets
             Aggiungi(StringTable.GetString088(), StringTable.GetString089(), Color.Black, StringTable.GetString087(), 0);
         }
 
-        private void ImpostaNonDisponibile(ImageOptions contenuto)
+        private void ImpostaNonDisponibile(TicketResult contenuto)
         {
             string parte0 = StringTable.GetString090();
 
-            if (contenuto.GetMaxSize().HasValue)
+            if (contenuto.GetStatusCode().HasValue)
             {
-                parte0 += StringTable.GetString091() + contenuto.GetMaxSize().Value.ToString() + StringTable.GetString092();
+                parte0 += StringTable.GetString091() + contenuto.GetStatusCode().Value.ToString() + StringTable.GetString092();
             }
 
             Aggiungi(parte0, string.Empty, RossoGrave, null, 14);

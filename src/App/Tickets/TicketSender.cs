@@ -38,7 +38,7 @@ namespace App.Tickets
         /// </summary>
         static string cachedFingerprint, cachedRequestId, cachedTimestamp;
 
-        public static async Task<ImageOptions> SendTicketAsync(StudioConfig config, string ticketText, Attachment attachment)
+        public static async Task<TicketResult> SendTicketAsync(StudioConfig config, string ticketText, Attachment attachment)
         {
             // Missing text and a missing attachment are accepted as empty. Only a missing config
             // is rejected.
@@ -98,35 +98,35 @@ namespace App.Tickets
                         string responseText = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
                         var result = BuildResult(resp, responseText);
                         // Se il server ha confermato: rimuovi la cache per permettere re-invii sequenziali dello stesso dato.
-                        if (result.GetIsEnabled()) ClearCache(fingerprint);
+                        if (result.GetIsSuccess()) ClearCache(fingerprint);
                         return result;
                     }
                 }
             }
             catch (TaskCanceledException)
             {
-                var failure = new ImageOptions();
-                failure.SetIsEnabled(false);
-                failure.SetLabel(StringTable.GetString169() + 60 + StringTable.GetString170());
+                var failure = new TicketResult();
+                failure.SetIsSuccess(false);
+                failure.SetMessage(StringTable.GetString169() + 60 + StringTable.GetString170());
                 return failure;
             }
             catch (System.Net.Http.HttpRequestException ex)
             {
-                var failure = new ImageOptions();
-                failure.SetIsEnabled(false);
-                failure.SetLabel(StringTable.GetString171() + GetInnermostMessage(ex));
+                var failure = new TicketResult();
+                failure.SetIsSuccess(false);
+                failure.SetMessage(StringTable.GetString171() + GetInnermostMessage(ex));
                 return failure;
             }
             catch (Exception ex)
             {
-                var failure = new ImageOptions();
-                failure.SetIsEnabled(false);
-                failure.SetLabel(StringTable.GetString172() + GetInnermostMessage(ex));
+                var failure = new TicketResult();
+                failure.SetIsSuccess(false);
+                failure.SetMessage(StringTable.GetString172() + GetInnermostMessage(ex));
                 return failure;
             }
         }
 
-        static ImageOptions BuildResult(System.Net.Http.HttpResponseMessage response, string responseText)
+        static TicketResult BuildResult(System.Net.Http.HttpResponseMessage response, string responseText)
         {
             // A body that is empty or not JSON parses to null and falls through to the generic
             // failure.
@@ -137,10 +137,10 @@ namespace App.Tickets
                 string message = StringTable.GetString022();
                 if (ticketId != null) message = message + StringTable.GetString023() + ticketId;
                 message += StringTable.GetString024();
-                var success = new ImageOptions();
-                success.SetIsEnabled(true);
-                success.SetLabel(message);
-                success.SetDescription(ticketId);
+                var success = new TicketResult();
+                success.SetIsSuccess(true);
+                success.SetMessage(message);
+                success.SetTicketId(ticketId);
                 return success;
             }
 
@@ -149,17 +149,17 @@ namespace App.Tickets
             int? statusCode = response.IsSuccessStatusCode ? (int?)null : (int)response.StatusCode;
             if (parsed != null && !string.IsNullOrWhiteSpace(parsed.Messaggio))
             {
-                var rejected = new ImageOptions();
-                rejected.SetIsEnabled(false);
-                rejected.SetLabel(parsed.Messaggio);
-                rejected.SetMaxSize(statusCode);
+                var rejected = new TicketResult();
+                rejected.SetIsSuccess(false);
+                rejected.SetMessage(parsed.Messaggio);
+                rejected.SetStatusCode(statusCode);
                 return rejected;
             }
 
-            var failure = new ImageOptions();
-            failure.SetIsEnabled(false);
-            failure.SetLabel(StringTable.GetString025());
-            failure.SetMaxSize(statusCode);
+            var failure = new TicketResult();
+            failure.SetIsSuccess(false);
+            failure.SetMessage(StringTable.GetString025());
+            failure.SetStatusCode(statusCode);
             return failure;
         }
 

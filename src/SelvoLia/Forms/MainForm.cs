@@ -296,12 +296,12 @@ namespace SelvoLia.Forms
                 return;
             }
 
-            ImageOptions result = await SendTicketAsync(summary);
+            TicketResult result = await SendTicketAsync(summary);
 
             // Success closes the form. Otherwise the studio label is restored, because
             // SendTicketAsync replaced it with the sending text.
             ResultPresenter.ShowAssistance(this, result);
-            if (result.GetIsEnabled())
+            if (result.GetIsSuccess())
             {
                 Close();
             }
@@ -315,7 +315,7 @@ namespace SelvoLia.Forms
         /// Envía el ticket bloqueando la entrada, el menú Archivo y los botones, con cursor de
         /// espera; al terminar lo libera todo (quitar adjunto solo si hay uno).
         /// </summary>
-        private async Task<ImageOptions> SendTicketAsync(string summary)
+        private async Task<TicketResult> SendTicketAsync(string summary)
         {
             // The flag and the disabled controls are set before the first await, so no further
             // user input can start a second send or change the attachment or text in between.
