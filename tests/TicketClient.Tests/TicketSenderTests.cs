@@ -79,7 +79,7 @@ namespace TicketClient.Tests
         {
             string failedRequestId;
             var listener = new HttpListener();
-            listener.Prefixes.Add(new Uri(AppInfo.GetFirstSecret()).GetLeftPart(UriPartial.Authority) + "/");
+            listener.Prefixes.Add(new Uri(AppInfo.GetTicketServerUrl()).GetLeftPart(UriPartial.Authority) + "/");
             listener.Start();
             try
             {

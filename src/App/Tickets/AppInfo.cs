@@ -11,8 +11,8 @@ namespace App.Tickets
     static class AppInfo
     {
         public static string GetVersionString() { return Assembly.GetExecutingAssembly().GetName().Version.ToString(); }
-        public static string GetFirstSecret() { return ConfigurationManager.AppSettings[StringTable.GetString055()]; }
-        public static string GetSecondSecret() { return ConfigurationManager.AppSettings[StringTable.GetString056()]; }
-        public static string GetThirdSecret() { return ConfigurationManager.AppSettings[StringTable.GetString057()]; }
+        public static string GetTicketServerUrl() { return ConfigurationManager.AppSettings[StringTable.GetString055()]; }
+        public static string GetApiKey() { return ConfigurationManager.AppSettings[StringTable.GetString056()]; }
+        public static string GetHmacKey() { return ConfigurationManager.AppSettings[StringTable.GetString057()]; }
     }
 }

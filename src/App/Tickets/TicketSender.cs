@@ -82,13 +82,13 @@ namespace App.Tickets
 
             try
             {
-                using (var req = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, AppInfo.GetFirstSecret()))
+                using (var req = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, AppInfo.GetTicketServerUrl()))
                 {
                     var ct = new System.Net.Http.ByteArrayContent(body);
                     ct.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(StringTable.GetString163());
                     ct.Headers.ContentType.CharSet = StringTable.GetString164();
                     req.Content = ct;
-                    req.Headers.Add(StringTable.GetString165(), AppInfo.GetSecondSecret());
+                    req.Headers.Add(StringTable.GetString165(), AppInfo.GetApiKey());
                     req.Headers.Add(StringTable.GetString166(), timestamp);
                     req.Headers.Add(StringTable.GetString167(), nonce);
                     req.Headers.Add(StringTable.GetString168(), signature);
@@ -231,7 +231,7 @@ namespace App.Tickets
             byte[] combined = new byte[ug.Length + body.Length];
             System.Buffer.BlockCopy(ug, 0, combined, 0, ug.Length);
             System.Buffer.BlockCopy(body, 0, combined, ug.Length, body.Length);
-            using (var hmac = new System.Security.Cryptography.HMACSHA256(Utf8.GetBytes(AppInfo.GetThirdSecret())))
+            using (var hmac = new System.Security.Cryptography.HMACSHA256(Utf8.GetBytes(AppInfo.GetHmacKey())))
             {
                 byte[] hash = hmac.ComputeHash(combined);
                 var sb = new StringBuilder(hash.Length * 2);
