@@ -32,7 +32,7 @@ namespace App.Tickets
         /// Guards against re-entry: resizing the table can change the body panel's client size, for
         /// example when a scrollbar appears, and raise SizeChanged again.
         /// </summary>
-        private bool _ridimensionamentoIniziale;
+        private bool _ridimensionamentoInCorso;
 
         #endregion
 
@@ -253,14 +253,14 @@ namespace App.Tickets
 
         private void ImpostaNonDisponibile(TicketResult contenuto)
         {
-            string parte0 = StringTable.GetString090();
+            string intestazione = StringTable.GetString090();
 
             if (contenuto.GetStatusCode().HasValue)
             {
-                parte0 += StringTable.GetString091() + contenuto.GetStatusCode().Value.ToString() + StringTable.GetString092();
+                intestazione += StringTable.GetString091() + contenuto.GetStatusCode().Value.ToString() + StringTable.GetString092();
             }
 
-            Aggiungi(parte0, string.Empty, RossoGrave, null, 14);
+            Aggiungi(intestazione, string.Empty, RossoGrave, null, 14);
             Aggiungi(string.Empty, StringTable.GetString093(), RossoGrave, null, 12);
             Aggiungi(string.Empty, StringTable.GetString094(), RossoGrave, StringTable.GetString095(), 6);
             Aggiungi(string.Empty, StringTable.GetString096(), RossoGrave, StringTable.GetString097(), 6);
@@ -303,7 +303,7 @@ namespace App.Tickets
                 _tlpLines.SetColumnSpan(txtRiga, 2);
             }
 
-            _righe.Add(new RowEntry { Content = txtRiga, RowIndex = indice, HasLabel = bullet != null, Padding = spaziaturaInferiore });
+            _righe.Add(new RowEntry { Content = txtRiga, RowIndex = indice, HasBullet = bullet != null, Padding = spaziaturaInferiore });
         }
 
         private RichTextBox CreaRiga(string intestazione, string testo, Color colore, int spaziaturaInferiore)
@@ -346,9 +346,9 @@ namespace App.Tickets
 
         private void AggiornaAltezzeRighe()
         {
-            if (_ridimensionamentoIniziale || _pnlBody.ClientSize.Width <= 0) return;
+            if (_ridimensionamentoInCorso || _pnlBody.ClientSize.Width <= 0) return;
 
-            _ridimensionamentoIniziale = true;
+            _ridimensionamentoInCorso = true;
 
             try
             {
@@ -359,7 +359,7 @@ namespace App.Tickets
 
                 foreach (RowEntry riga in _righe)
                 {
-                    int larghezzaTesto = riga.HasLabel ? larghezzaDisponibile - BULLET_TAB : larghezzaDisponibile;
+                    int larghezzaTesto = riga.HasBullet ? larghezzaDisponibile - BULLET_TAB : larghezzaDisponibile;
                     int altezzaTesto   = MisuraAltezzaTesto(riga.Content, larghezzaTesto);
                     // Bottom spacing is added here because the RichTextBox's bottom margin takes
                     // that space out of the row.
@@ -370,7 +370,7 @@ namespace App.Tickets
             }
             finally
             {
-                _ridimensionamentoIniziale = false;
+                _ridimensionamentoInCorso = false;
             }
         }
 
@@ -399,7 +399,7 @@ namespace App.Tickets
         {
             public RichTextBox Content { get; set; }
             public int RowIndex { get; set; }
-            public bool HasLabel { get; set; }
+            public bool HasBullet { get; set; }
             public int Padding { get; set; }
         }
 

@@ -227,10 +227,10 @@ namespace App.Tickets
         static string ComputeSignature(string timestamp, string nonce, byte[] body)
         {
             // The payload is timestamp, separator, nonce, separator, then the raw body bytes.
-            byte[] ug = Utf8.GetBytes(timestamp + StringTable.GetString026() + nonce + StringTable.GetString026());
-            byte[] combined = new byte[ug.Length + body.Length];
-            System.Buffer.BlockCopy(ug, 0, combined, 0, ug.Length);
-            System.Buffer.BlockCopy(body, 0, combined, ug.Length, body.Length);
+            byte[] prefix = Utf8.GetBytes(timestamp + StringTable.GetString026() + nonce + StringTable.GetString026());
+            byte[] combined = new byte[prefix.Length + body.Length];
+            System.Buffer.BlockCopy(prefix, 0, combined, 0, prefix.Length);
+            System.Buffer.BlockCopy(body, 0, combined, prefix.Length, body.Length);
             using (var hmac = new System.Security.Cryptography.HMACSHA256(Utf8.GetBytes(AppInfo.GetHmacKey())))
             {
                 byte[] hash = hmac.ComputeHash(combined);
