@@ -23,8 +23,7 @@ namespace App.Tickets
         static System.Net.Http.HttpClient CreateClient()
         {
             var client = new System.Net.Http.HttpClient();
-            // Sixty seconds, the same figure quoted in the timeout message in SendTicketAsync.
-            // Change both together.
+            // Sixty seconds, the figure that the timeout message in SendTicketAsync quotes.
             client.Timeout = TimeSpan.FromSeconds(60);
             client.DefaultRequestHeaders.UserAgent.ParseAdd(StringTable.GetString019() + AppInfo.GetVersionString());
             return client;
@@ -107,7 +106,7 @@ namespace App.Tickets
             {
                 var failure = new TicketResult();
                 failure.SetIsSuccess(false);
-                failure.SetMessage(StringTable.GetString169() + 60 + StringTable.GetString170());
+                failure.SetMessage(StringTable.GetString169() + Client.Timeout.TotalSeconds + StringTable.GetString170());
                 return failure;
             }
             catch (System.Net.Http.HttpRequestException ex)

@@ -363,10 +363,10 @@ namespace SelvoLia.Forms
                 return;
             }
 
-            // The cast to long and the division by 1024.0 keep this as floating-point division, so
+            // The division by 1024.0 keeps this as floating-point division, so
             // sizes below 1 KB don't collapse to zero. For example, 153600 bytes gives 150.0 and
             // 512 bytes gives 0.5.
-            double originalKb = (long)_attachment.GetContent().Length / 1024.0;
+            double originalKb = _attachment.GetContent().Length / 1024.0;
             string fileLabel = _attachment.GetFileName() + StringTable.GetString125() + originalKb.ToString(StringTable.GetString126()) + StringTable.GetString127();
             // The final size is added only when the attachment reports it is attached. Then the
             // label shows both the original and the final size in KB.
