@@ -9,8 +9,8 @@ namespace App.Tickets
     // =========================================================================
     static class InputValidator
     {
-        static readonly System.Text.RegularExpressions.Regex EmailPattern = new System.Text.RegularExpressions.Regex(
-            StringTable.GetString033(), System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.CultureInvariant);
+        static readonly Regex EmailPattern = new Regex(
+            StringTable.GetString033(), RegexOptions.Compiled | RegexOptions.CultureInvariant);
 
         // CF odd-position values
         static readonly int[] OddPositionValues = new int[] {
@@ -82,7 +82,7 @@ namespace App.Tickets
             try
             {
                 var address = new System.Net.Mail.MailAddress(trimmed);
-                return string.Equals(address.Address, trimmed, System.StringComparison.OrdinalIgnoreCase);
+                return string.Equals(address.Address, trimmed, StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception) { return false; }
         }

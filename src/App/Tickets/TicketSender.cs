@@ -16,13 +16,13 @@ namespace App.Tickets
     // =========================================================================
     static class TicketSender
     {
-        static readonly System.Text.UTF8Encoding Utf8 = new System.Text.UTF8Encoding(false);
+        static readonly UTF8Encoding Utf8 = new UTF8Encoding(false);
         // Singleton: un solo HttpClient per tutta la vita del processo (riuso connessione, nessun port exhaustion).
-        static readonly System.Net.Http.HttpClient Client = CreateClient();
+        static readonly HttpClient Client = CreateClient();
 
-        static System.Net.Http.HttpClient CreateClient()
+        static HttpClient CreateClient()
         {
-            var client = new System.Net.Http.HttpClient();
+            var client = new HttpClient();
             // Sixty seconds, the figure that the timeout message in SendTicketAsync quotes.
             client.Timeout = TimeSpan.FromSeconds(60);
             client.DefaultRequestHeaders.UserAgent.ParseAdd(StringTable.GetString019() + AppInfo.GetVersionString());
@@ -43,7 +43,7 @@ namespace App.Tickets
             // is rejected.
             if (config == null) throw new ArgumentNullException(StringTable.GetString003());
 
-            var request = new SelvoLia.Models.TicketRequest
+            var request = new TicketRequest
             {
                 Studio = Clean(config.Studio),
                 PartitaIva = Clean(config.PartitaIva),
@@ -56,7 +56,7 @@ namespace App.Tickets
                 UtenteWindows = GetUserName(),
                 AllegatoNome = attachment != null ? Clean(attachment.GetFileName()) : string.Empty,
                 AllegatoMime = attachment != null ? Clean(attachment.GetMimeType()) : string.Empty,
-                AllegatoBase64 = (attachment != null && attachment.GetContent() != null) ? System.Convert.ToBase64String(attachment.GetContent()) : string.Empty,
+                AllegatoBase64 = (attachment != null && attachment.GetContent() != null) ? Convert.ToBase64String(attachment.GetContent()) : string.Empty,
             };
 
             // RequestId + InviatoIl: stabili per stesso content → stesso ID sia al retry che al re-click.
@@ -81,10 +81,10 @@ namespace App.Tickets
 
             try
             {
-                using (var req = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, AppInfo.GetTicketServerUrl()))
+                using (var req = new HttpRequestMessage(HttpMethod.Post, AppInfo.GetTicketServerUrl()))
                 {
-                    var ct = new System.Net.Http.ByteArrayContent(body);
-                    ct.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(StringTable.GetString163());
+                    var ct = new ByteArrayContent(body);
+                    ct.Headers.ContentType = new MediaTypeHeaderValue(StringTable.GetString163());
                     ct.Headers.ContentType.CharSet = StringTable.GetString164();
                     req.Content = ct;
                     req.Headers.Add(StringTable.GetString165(), AppInfo.GetApiKey());
@@ -109,7 +109,7 @@ namespace App.Tickets
                 failure.SetMessage(StringTable.GetString169() + Client.Timeout.TotalSeconds + StringTable.GetString170());
                 return failure;
             }
-            catch (System.Net.Http.HttpRequestException ex)
+            catch (HttpRequestException ex)
             {
                 var failure = new TicketResult();
                 failure.SetIsSuccess(false);
@@ -125,11 +125,11 @@ namespace App.Tickets
             }
         }
 
-        static TicketResult BuildResult(System.Net.Http.HttpResponseMessage response, string responseText)
+        static TicketResult BuildResult(HttpResponseMessage response, string responseText)
         {
             // A body that is empty or not JSON parses to null and falls through to the generic
             // failure.
-            SelvoLia.Models.TicketResponse parsed = ParseResponse(responseText);
+            TicketResponse parsed = ParseResponse(responseText);
             if (response.IsSuccessStatusCode && parsed != null && parsed.IsOk)
             {
                 string ticketId = string.IsNullOrWhiteSpace(parsed.TicketId) ? null : parsed.TicketId.Trim();
@@ -164,13 +164,13 @@ namespace App.Tickets
 
         // Impronta SHA-256 del contenuto del ticket (allegato incluso): due invii identici condividono il RequestId,
         // permettendo al server di scartare il duplicato. Un nuovo contenuto genera un UUID fresco.
-        static string ComputeFingerprint(SelvoLia.Models.TicketRequest request, Attachment attachment)
+        static string ComputeFingerprint(TicketRequest request, Attachment attachment)
         {
             // Hashes the bytes as they are written, through a null stream, without buffering the
             // whole payload.
-            using (var sha = System.Security.Cryptography.SHA256.Create())
-            using (var cs = new System.Security.Cryptography.CryptoStream(System.IO.Stream.Null, sha, System.Security.Cryptography.CryptoStreamMode.Write))
-            using (var writer = new System.IO.BinaryWriter(cs, Utf8))
+            using (var sha = SHA256.Create())
+            using (var cs = new CryptoStream(Stream.Null, sha, CryptoStreamMode.Write))
+            using (var writer = new BinaryWriter(cs, Utf8))
             {
                 // BinaryWriter length-prefixes each string, so moving text from one field to the
                 // next changes the hash.
@@ -228,9 +228,9 @@ namespace App.Tickets
             // The payload is timestamp, separator, nonce, separator, then the raw body bytes.
             byte[] prefix = Utf8.GetBytes(timestamp + StringTable.GetString026() + nonce + StringTable.GetString026());
             byte[] combined = new byte[prefix.Length + body.Length];
-            System.Buffer.BlockCopy(prefix, 0, combined, 0, prefix.Length);
-            System.Buffer.BlockCopy(body, 0, combined, prefix.Length, body.Length);
-            using (var hmac = new System.Security.Cryptography.HMACSHA256(Utf8.GetBytes(AppInfo.GetHmacKey())))
+            Buffer.BlockCopy(prefix, 0, combined, 0, prefix.Length);
+            Buffer.BlockCopy(body, 0, combined, prefix.Length, body.Length);
+            using (var hmac = new HMACSHA256(Utf8.GetBytes(AppInfo.GetHmacKey())))
             {
                 byte[] hash = hmac.ComputeHash(combined);
                 var sb = new StringBuilder(hash.Length * 2);
@@ -239,23 +239,23 @@ namespace App.Tickets
             }
         }
 
-        static string Serialize(SelvoLia.Models.TicketRequest request)
+        static string Serialize(TicketRequest request)
         {
-            using (var ms = new System.IO.MemoryStream())
+            using (var ms = new MemoryStream())
             {
-                new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(SelvoLia.Models.TicketRequest)).WriteObject(ms, request);
+                new DataContractJsonSerializer(typeof(TicketRequest)).WriteObject(ms, request);
                 return Utf8.GetString(ms.ToArray());
             }
         }
 
-        static SelvoLia.Models.TicketResponse ParseResponse(string responseText)
+        static TicketResponse ParseResponse(string responseText)
         {
             // Whitespace and malformed JSON both return null, never an exception.
             if (string.IsNullOrWhiteSpace(responseText)) return null;
             try
             {
-                using (var ms = new System.IO.MemoryStream(Utf8.GetBytes(responseText)))
-                    return (SelvoLia.Models.TicketResponse)new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(SelvoLia.Models.TicketResponse)).ReadObject(ms);
+                using (var ms = new MemoryStream(Utf8.GetBytes(responseText)))
+                    return (TicketResponse)new DataContractJsonSerializer(typeof(TicketResponse)).ReadObject(ms);
             }
             catch (Exception) { return null; }
         }
